@@ -33,6 +33,9 @@ using RunnerRibSkins.Skins;
 
 namespace Renrebex.ColorSwitch.States.Scene
 {
+    // Renrebex.Text (localization) would otherwise take the name Text from UnityEngine.UI.
+    using Text = UnityEngine.UI.Text;
+
     public class LevelTreeSceneStateUiController : StateControllerUiBehaviour
     {
         private const int ShowManualNewsAtLevel = 4;

@@ -18,6 +18,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace Renrebex.ColorSwitch.States.Scene {
+	// Renrebex.Text (localization) would otherwise take the name Text from UnityEngine.UI.
+	using Text = UnityEngine.UI.Text;
+
 	/// <summary>
 	/// Drives the screens before and after a level: pre-game goals and boosters, the won and lost
 	/// panels, and the friends leaderboard. The matching Do...Setup and Do...Cleanup methods toggle

@@ -8,6 +8,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace Renrebex.ColorSwitch.States.Scene {
+	// Renrebex.Text (localization) would otherwise take the name Text from UnityEngine.UI.
+	using Text = UnityEngine.UI.Text;
+
 	/// <summary>
 	/// The extra-moves offer shown after a level is lost.
 	/// </summary>

@@ -12,6 +12,9 @@ using Renrebex.ColorSwitch.Ui.Controller.Map;
 
 namespace Renrebex.ColorSwitch.Ui.Cell
 {
+    // Renrebex.Text (localization) would otherwise take the name Text from UnityEngine.UI.
+    using Text = UnityEngine.UI.Text;
+
     /// <summary>
     /// List cell for one friend message: a life gift, a life request or a video-ad message. It
     /// picks which action button shows and whether it can be pressed.

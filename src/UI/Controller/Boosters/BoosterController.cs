@@ -8,6 +8,9 @@ using UnityEngine.UI;
 
 namespace Renrebex.ColorSwitch.UI.Controller.Boosters
 {
+    // Renrebex.Text (localization) would otherwise take the name Text from UnityEngine.UI.
+    using Text = UnityEngine.UI.Text;
+
     /// <summary>
     /// Booster button showing the owned amount. Setting BoosterData refreshes the label, the click
     /// payload and the sprite together.

@@ -7,6 +7,9 @@ using Renrebex.UI;
 
 namespace Renrebex.ColorSwitch.UI.Controller.Currency
 {
+    // Renrebex.Text (localization) would otherwise take the name Text from UnityEngine.UI.
+    using Text = UnityEngine.UI.Text;
+
     /// <summary>
     /// Shows the coin balance in short form with localized thousand and million suffixes, and
     /// refreshes on every currency update.

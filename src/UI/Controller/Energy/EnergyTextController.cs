@@ -7,6 +7,9 @@ using UnityEngine.UI;
 
 namespace Renrebex.ColorSwitch.UI.Controller.Energy
 {
+    // Renrebex.Text (localization) would otherwise take the name Text from UnityEngine.UI.
+    using Text = UnityEngine.UI.Text;
+
     /// <summary>
     /// Lives display: a count with a refill timer, "full" text, or an unlimited-lives icon with a
     /// countdown. Per-frame refresh happens only when ShouldUpdateNumberOfLivesInRuntime is set.

@@ -1,0 +1,6 @@
+namespace Renrebex.ColorSwitch.Ads
+{
+    public class InterstitialAdManager
+    {
+    }
+}

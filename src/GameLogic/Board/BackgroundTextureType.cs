@@ -1,0 +1,10 @@
+namespace Renrebex.ColorSwitch.GameLogic.Board
+{
+    public enum BackgroundTextureType
+    {
+        Garden,
+        Beach,
+        City,
+        Space
+    }
+}

@@ -1,0 +1,9 @@
+namespace Renrebex.ColorSwitch.GameLogic
+{
+    public enum GoalType
+    {
+        ClearBoxes,
+        CleanInk,
+        Buttons
+    }
+}

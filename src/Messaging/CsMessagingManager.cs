@@ -1,0 +1,6 @@
+namespace Renrebex.ColorSwitch.Messaging
+{
+    public class CsMessagingManager
+    {
+    }
+}

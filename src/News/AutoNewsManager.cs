@@ -1,0 +1,6 @@
+namespace Renrebex.ColorSwitch.News
+{
+    public class AutoNewsManager
+    {
+    }
+}

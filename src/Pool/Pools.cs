@@ -1,0 +1,6 @@
+namespace Renrebex.ColorSwitch.Pool
+{
+    public class Pools
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Renrebex.ColorSwitch.Publisher
+{
+    public class PublisherHelper
+    {
+    }
+}

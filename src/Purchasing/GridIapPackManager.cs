@@ -1,0 +1,6 @@
+namespace Renrebex.ColorSwitch.Purchasing
+{
+    public class GridIapPackManager
+    {
+    }
+}

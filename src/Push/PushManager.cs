@@ -1,0 +1,6 @@
+namespace Renrebex.ColorSwitch.Push
+{
+    public class PushManager
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Renrebex.ColorSwitch.Restore
+{
+    public class UserStateRestoreHelper
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Renrebex.ColorSwitch.Rewards.Video
+{
+    public class VideoRewardManager
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Renrebex.ColorSwitch.Social
+{
+    public class FacebookHelper
+    {
+    }
+}

@@ -1,0 +1,22 @@
+namespace Renrebex.ColorSwitch.States.Dialogs
+{
+    /// <summary>
+    /// What the notification dialog tells, and the state that opened it.
+    /// </summary>
+    public class NotificationDialogStateData
+    {
+        public enum NotificationDialogType
+        {
+            NoInternetConnection
+        }
+
+        public NotificationDialogType Type { get; private set; }
+        public object Sender { get; private set; }
+
+        public NotificationDialogStateData(NotificationDialogType type, object sender)
+        {
+            Type = type;
+            Sender = sender;
+        }
+    }
+}
