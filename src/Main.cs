@@ -24,6 +24,8 @@ namespace Renrebex.ColorSwitch
     /// </summary>
     public class Main : Manager<Main>
     {
+        [UnityEngine.SerializeField] private UnityEngine.GameObject BoxPrefab;
+
         public EventBus EventBus { get; private set; }
         public Executor MainExecutor { get; private set; }
         public AppSession AppSession { get; private set; }
@@ -54,7 +56,7 @@ namespace Renrebex.ColorSwitch
             EventBus = new EventBus();
             MainExecutor = new Executor();
             AppSession = new AppSession();
-            Pools = new Pools();
+            Pools = new Pools(BoxPrefab);
             CurrencyManager = new CSCurrencyManager(EventBus);
             MainGameLogic = new MainGameLogic();
             LevelManager = new LevelManager();

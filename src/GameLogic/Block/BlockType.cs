@@ -1,0 +1,8 @@
+namespace Renrebex.ColorSwitch.GameLogic.Block
+{
+	public enum BlockType
+	{
+		BoxOfRockets,
+		Button
+	}
+}

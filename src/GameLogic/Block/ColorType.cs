@@ -1,0 +1,9 @@
+namespace Renrebex.ColorSwitch.GameLogic.Block
+{
+	public enum ColorType
+	{
+		Red,
+		Green,
+		Blue
+	}
+}

@@ -1,0 +1,8 @@
+namespace Renrebex.ColorSwitch.GameLogic.Block
+{
+	public enum ExtraSpriteType
+	{
+		BoxOfRocketsFront,
+		BoxOfRocketsSingleRocket
+	}
+}
