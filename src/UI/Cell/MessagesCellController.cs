@@ -88,8 +88,7 @@ namespace Renrebex.ColorSwitch.Ui.Cell
                 ProfilePicLoader.Load(MessagesData.UserMessageData.User.SocialFriend.ImageUrl, OnTextureDownloaded, OnTextureErrorLoading);
                 SetFriendName(MessagesData);
                 SetMessageLayoutAndDescription(MessagesData);
-                // Greys the button when lives are full, though this method and
-                // SetButtonColorNormal are both empty bodies for now.
+                // Greys the accept button and its text while lives are full.
                 SetButtonColor(MessagesData.AreLivesFull);
 
                 AcceptButton.UserActionData = MessagesData;
@@ -159,10 +158,21 @@ namespace Renrebex.ColorSwitch.Ui.Cell
 
         private void SetButtonColorNormal()
         {
+            AcceptButtonImage.material = RegularButtonMaterial;
+            AcceptText.color = RegularAcceptTextColor;
         }
 
         private void SetButtonColor(bool areLivesFull)
         {
+            if (areLivesFull)
+            {
+                AcceptButtonImage.material = GreyButtonMaterial;
+                AcceptText.color = GreyAcceptTextColor;
+            }
+            else
+            {
+                SetButtonColorNormal();
+            }
         }
 
         /// <summary>
