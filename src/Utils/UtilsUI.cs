@@ -5,7 +5,7 @@ namespace Renrebex.ColorSwitch.Utils
     /// </summary>
     public static class UtilsUI
     {
-        public const int LayerBoard = 8;
-        public const int LayerOverlay = 9;
+        public const int LayerBoard = 10;
+        public const int LayerOverlay = (int)LegacyLayers.Overlay;
     }
 }
