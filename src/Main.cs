@@ -67,7 +67,7 @@ namespace Renrebex.ColorSwitch
             VideoRewardManager = new VideoRewardManager();
             VideoOffersBqEventHelper = new VideoOffersBqEventHelper();
             AdManager = new AdManager();
-            InterstitialAdManager = new InterstitialAdManager();
+            InterstitialAdManager = new InterstitialAdManager(AdManager);
             AutoNewsManager = new AutoNewsManager();
             PushManager = new PushManager();
             UserStateRestoreHelper = new UserStateRestoreHelper();

@@ -223,6 +223,7 @@ namespace Renrebex.ColorSwitch.States.Scene
 
         void Awake()
         {
+            VoteChanged += OutfitRatingHelper.SetRating;
         }
 
         public void UpdateTips(string msg = null)

@@ -1,0 +1,19 @@
+using Renrebex.Promo.News.Manual;
+
+namespace Renrebex.ColorSwitch.States
+{
+    /// <summary>
+    /// How the news pop-up opens: by itself or by the news button, and where it is placed.
+    /// </summary>
+    public class NewsPopUpData
+    {
+        public NewsPopUpMode Mode { get; private set; }
+        public ManualNewsPlacementType Placement { get; private set; }
+
+        public NewsPopUpData(NewsPopUpMode mode, ManualNewsPlacementType placement)
+        {
+            Mode = mode;
+            Placement = placement;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Renrebex.ColorSwitch.States
+{
+    public enum NewsPopUpMode
+    {
+        Auto,
+        Manual
+    }
+}
