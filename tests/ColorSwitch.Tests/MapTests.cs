@@ -7,6 +7,7 @@ using Renrebex.ColorSwitch.GameLogic;
 using Renrebex.ColorSwitch.GameLogic.Board;
 using Renrebex.ColorSwitch.Gameplay.Audio;
 using Renrebex.ColorSwitch.Messaging;
+using Renrebex.ColorSwitch.Model;
 using Renrebex.ColorSwitch.Push;
 using Renrebex.ColorSwitch.Rewards.Video;
 using Renrebex.ColorSwitch.States.Dialogs;
@@ -92,14 +93,14 @@ namespace ColorSwitch.Tests
 
             RestoreProxySceneStateController proxy = EngineLoop.Create<RestoreProxySceneStateController>();
             Register(SCENE, RESTORE, SCENE, proxy);
-            Register(SCENE, GAME, SCENE, EngineLoop.Create<PreGameSceneStateController>());
+            Register(SCENE, GAME, SCENE, EngineLoop.Create<PreGameSceneStateController>(null, null, s => EngineLoop.Set(s, "Boosters", Enumerable.Range(0, 3).Select(i => new BoosterData { IsInPregame = true, TutorialPrefKey = "tutorial" + i }).ToList())));
             Main.LevelManager.CurrentScrollWorldIndex = 3;
             Trigger(SCENE, RESTORE);
             Assert.Equal(3, Main.LevelManager.CurrentScrollWorldIndex);
             Trigger(SCENE, MAP);
             Assert.NotNull(Ui.GetLevelTransform(8));
-            Trigger(SCENE, GAME);
-            Assert.All(new[] { 100, 101, 102, 103, 104, 300, 301, 302, 303, 304 }, id => Assert.Equal(0, Main.EventBus.ListenerCount(id)));
+            Trigger(SCENE, GAME, Main.LevelManager.CurrentLevel);
+            Assert.All(new[] { 100, 101, 102, 103, 104, 300, 301, 302, 303, 304 }, id => Assert.Equal(id < 102 ? 1 : 0, Main.EventBus.ListenerCount(id))); // 100, 101: the pre-game's own
             Assert.Null(Main.VideoRewardManager.OnVideoClipCompletionAction ?? TempEventManager.delegateShowRedPointEvent ?? TempEventManager.delegateRefreshScrollViewEvent
                 ?? View.OnSnappingEnded ?? (Delegate)Get<VotingUiController>(Ui, "VotingUiController").OnShowNextWorld);
             Assert.False(Main.AdManager.BannerShown || View.GetScrollRect().onValueChanged.ListenerCount > 0);
