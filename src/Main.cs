@@ -15,6 +15,7 @@ using Renrebex.Logic;
 using Renrebex.Promo.News;
 using Renrebex.Social.Network;
 using Renrebex.Util;
+using UnityEngine;
 
 namespace Renrebex.ColorSwitch
 {
@@ -24,7 +25,11 @@ namespace Renrebex.ColorSwitch
     /// </summary>
     public class Main : Manager<Main>
     {
-        [UnityEngine.SerializeField] private UnityEngine.GameObject BoxPrefab;
+        /// <summary>
+        /// The crate prefab, which the scene hands over for the crate pool.
+        /// </summary>
+        [SerializeField]
+        private GameObject BoxPrefab;
 
         public EventBus EventBus { get; private set; }
         public Executor MainExecutor { get; private set; }
