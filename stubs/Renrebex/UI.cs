@@ -219,8 +219,6 @@ namespace Renrebex.UI
         private static readonly Dictionary<string, Texture> Served = new Dictionary<string, Texture>();
         private static readonly Dictionary<string, CachedImage> Cache = new Dictionary<string, CachedImage>();
 
-        public static int CachedCount { get { return Cache.Count; } }
-
         public static void Serve(string url, Texture texture)
         {
             Served[url] = texture;

@@ -53,8 +53,6 @@ namespace UnityEngine
         private readonly Dictionary<string, AnimationState> States = new Dictionary<string, AnimationState>();
 
         public AnimationClip clip;
-        public bool isPlaying { get; private set; }
-        public int SampleCount { get; private set; }
 
         public AnimationState this[string clipName]
         {
@@ -71,14 +69,10 @@ namespace UnityEngine
 
         public bool Play()
         {
-            isPlaying = clip != null;
-            return isPlaying;
+            return clip != null;
         }
 
-        public void Sample()
-        {
-            SampleCount++;
-        }
+        public void Sample() {}
     }
 
     public class CanvasGroup : Behaviour

@@ -57,8 +57,6 @@ namespace UnityEngine.UI
     public class RectOffset
     {
         public int left;
-        public int right;
-        public int top;
         public int bottom;
     }
 
@@ -70,12 +68,7 @@ namespace UnityEngine.UI
 
     public class ContentSizeFitter : Behaviour
     {
-        public int LayoutPasses { get; private set; }
-
-        public void SetLayoutVertical()
-        {
-            LayoutPasses++;
-        }
+        public void SetLayoutVertical() {}
     }
 
     public class ScrollRect : MonoBehaviour
