@@ -57,9 +57,12 @@ namespace Renrebex.ColorSwitch.GameLogic
             get { return IsUnlimitedLivesActivated || Lives > 0; }
         }
 
+        /// <summary>
+        /// Lives count as full while unlimited lives run.
+        /// </summary>
         public bool HasMaxLives
         {
-            get { return Lives >= MaxLives; }
+            get { return IsUnlimitedLivesActivated || Lives >= MaxLives; }
         }
 
         public bool IsUnlimitedLivesActivated

@@ -184,7 +184,7 @@ public class UiControllerTests
     [Fact]
     public void UnlimitedLivesShowIconAndCountdown()
     {
-        EnergyTextController c = Energy(5, 0, true, 60.5);
+        EnergyTextController c = Energy(2, 600, true, 60.5);
         Text timer = F<Text>(c, "UnlimiteEnergyTimerText");
         Assert.Equal((true, false, false), (On(c, "UnlimitedImage"), On(c, "EnergyNumText"), On(c, "PlusButton")));
         Assert.Equal((25.2f, "0:01:01"), (timer.rectTransform.anchoredPosition.x, timer.text));
@@ -192,7 +192,7 @@ public class UiControllerTests
         EngineLoop.Frame();
         Assert.Equal((false, false, true), (On(c, "UnlimitedImage"), timer.gameObject.activeSelf, On(c, "PlusButton")));
         Assert.Equal(13f, timer.rectTransform.anchoredPosition.x);
-        Assert.Equal(("5", "Full"), Shown(c));
+        Assert.Equal(("2", "09:00"), Shown(c));
     }
 
     private static (int, int) Handlers(MainGameLogic l) => (F<Action<int>>(l, "OnLifeChange")?.GetInvocationList().Length ?? 0, F<Action>(l, "OnUnlimitedLifeChange")?.GetInvocationList().Length ?? 0);
