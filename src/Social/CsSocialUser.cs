@@ -7,7 +7,7 @@ namespace Renrebex.ColorSwitch.Social
     /// <summary>
     /// A player on the game's server: the level reached (world, stage, level), their best score per level
     /// (LevelData, keyed by LevelKey; null for the signed-in player's own profile) and their social
-    /// network identity.
+    /// network identity. The server's country and last-seen time are not used by the game.
     /// </summary>
     public class CsSocialUser
     {
@@ -17,9 +17,7 @@ namespace Renrebex.ColorSwitch.Social
         public int LevelIndex { get; private set; }
         public string ServerId { get; private set; }
         public Dictionary<string, int> LevelData { get; private set; }
-        public string Country { get; private set; }
         public SocialFriend SocialFriend { get; private set; }
-        public DateTime? LastSeen { get; private set; }
 
         public CsSocialUser(string id, int worldIndex, int stageIndex, int levelIndex, string serverId, Dictionary<string, int> levelData, string country, SocialFriend socialFriend, DateTime? lastSeen)
         {
@@ -29,9 +27,7 @@ namespace Renrebex.ColorSwitch.Social
             LevelIndex = levelIndex;
             ServerId = serverId;
             LevelData = levelData;
-            Country = country;
             SocialFriend = socialFriend;
-            LastSeen = lastSeen;
         }
 
         public static string LevelKey(int worldIndex, int stageIndex, int levelIndex)
