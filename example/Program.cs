@@ -14,12 +14,14 @@ using Renrebex.ColorSwitch.UI.Controller.Energy;
 using Renrebex.ColorSwitch.UI.Controller.Stars;
 using Renrebex.Logic;
 using Renrebex.UI;
+using Starlite.Raven;
 using UnityEngine;
 using UnityEngine.UI;
 using Text = UnityEngine.UI.Text;
 
 // The engine's and the scene's part for the whole game: a saved player, the scene's objects and states,
-// then a player's walk from the level map through a level's pre-game screen to its won screen.
+// then a player's walk from the level map through a level's pre-game screen to its won screen and back
+// to the map, which animates the level unlocked.
 EngineLoop.Reset();
 DateTime now = DateTime.UtcNow;
 PlayerPrefs.SetInt(LevelManager.UnlockedLevelKey, 8);
@@ -92,4 +94,12 @@ states.SetParameterIntTrigger((int)ParameterUtil.SCENE, (int)ParameterUtil.GAME_
 Console.WriteLine("  " + Shown(Field<Localizer>(prePost, "ScoreLabel")) + ", " + Field<Text>(prePost, "RandText").text + ", stars: " + Field<GameObject[]>(prePost, "StarsWonStars").Count(s => s.activeSelf));
 Console.WriteLine("  unlocked level now: " + main.LevelManager.UnlockedLevel);
 EngineLoop.Frames(30);
+
+Console.WriteLine("Back on the level map");
+main.LevelManager.GetPreviousLevel(out CompleteLevelInfo completed);
+states.SetParameterIntTrigger((int)ParameterUtil.SCENE, (int)ParameterUtil.MAP, new LevelTreeSceneStateControllerData { CompleteLevelInfo = completed, PreviousGameData = played });
+RavenSequence unlock = Field<RavenSequence>(map.UiController, "LevelUnlockSequence");
+EngineLoop.Frames(40);
+Console.WriteLine("  unlock animation played " + unlock.PlayCount + " time, from level " + map.UiController.PreviousLevelButton.Data.DisplayLevel
+    + " to level " + map.UiController.CurrentLevelButton.Data.DisplayLevel + "; level-up over: " + !completed.LevelUp);
 Console.WriteLine("Frames run: " + EngineLoop.FrameCount + ", game time " + Time.time.ToString("0.00") + " s");

@@ -71,7 +71,8 @@ namespace Renrebex.Logic
 
     /// <summary>
     /// The scene's state graph, which the host registers: a (parameter, value) trigger enters the state
-    /// registered for it on that state's layer, exiting the one active there. Every trigger is recorded.
+    /// registered for it on that state's layer, exiting the one active there; one registered to no state
+    /// leaves that layer empty, as a dialog closing does. Every trigger is recorded.
     /// </summary>
     public class SceneStateManager : Manager<SceneStateManager>
     {
@@ -107,7 +108,12 @@ namespace Renrebex.Logic
             Active.TryGetValue(target.Key, out SceneStateBehaviour previous);
             if (previous != null)
             {
-                previous.OnStateExit(target.Value.GetType());
+                previous.OnStateExit(target.Value?.GetType());
+            }
+            if (target.Value == null)
+            {
+                Active.Remove(target.Key);
+                return;
             }
             Active[target.Key] = target.Value;
             target.Value.OnStateEnter(previous == null ? null : previous.GetType(), data);

@@ -125,11 +125,14 @@ namespace Renrebex.UI
             Cells.Add(cell);
         }
 
+        /// <summary>
+        /// An index past the last cell centres on the last one.
+        /// </summary>
         public void CenterOnCell(int index)
         {
-            TargetIndex = index;
+            TargetIndex = Math.Min(index, Count - 1);
             RefreshView();
-            ScrollRect.onValueChanged.Invoke(new Vector2(Count > 1 ? (float)index / (Count - 1) : 0f, 0f));
+            ScrollRect.onValueChanged.Invoke(new Vector2(Count > 1 ? (float)TargetIndex / (Count - 1) : 0f, 0f));
         }
 
         public void CenterOnCell(AbstractCellData cell)

@@ -174,6 +174,13 @@ namespace ColorSwitch.Tests
             Ui.DragEnabled = false;
             Send(Left);
             Assert.Equal(1, View.TargetIndex);
+            Ui.DragEnabled = true;
+            Send(Right);
+            Send(Right);
+            Send(Right);
+            Send(Angela);
+            Assert.Equal(3, View.TargetIndex);
+            Assert.True(Ui.IsVoting);
         }
 
         [Theory]
@@ -232,6 +239,11 @@ namespace ColorSwitch.Tests
             });
             EngineLoop.Frames(2);
             Assert.Equal(new[] { T(LEVEL_TREE, RESTORE) }, Fired);
+            States.Register((int)DIALOG, 0, (int)DIALOG, null); // the restore dialog closes
+            States.SetParameterIntTrigger((int)DIALOG, 0);
+            EngineLoop.Frame();
+            Assert.Equal((false, 1), (Get<bool>(Ui, "IsAnyDialogActive"), Get<int>(Ui, "ReCentersPending")));
+            Assert.Equal(T(HOME_PAGE, OPEN_UPDATE), Fired[2]);
 
             Open(8, setup: () => CanOpenDialogManager.UpdateBannerPending = Main.AutoNewsManager.HasAutoNews = true);
             EngineLoop.Set(Map, "CustomLevel", Main.LevelManager.Level(0, 0, 0));
@@ -300,6 +312,46 @@ namespace ColorSwitch.Tests
             });
             EngineLoop.Frame();
             Assert.Equal((world, pushAsked), (View.TargetIndex, PlayerPrefs.GetInt(PushManager.PromptShownKey)));
+        }
+
+        // The map entered after winning level `won`, as the post-game state leaves the level manager.
+        void OpenAfterWinning(int won)
+        {
+            Open(won + 1, new LevelTreeSceneStateControllerData
+            {
+                CompleteLevelInfo = new CompleteLevelInfo { LevelUp = true, WorldUp = won % 6 == 0 },
+                PreviousGameData = new LevelManager().LevelAt(won)
+            });
+        }
+
+        [Fact]
+        public void ALevelUpMovesThePlayerToTheNewLevelAndThenGivesTheWonStagesPiece()
+        {
+            OpenAfterWinning(9);
+            RavenSequence unlock = Get<RavenSequence>(Ui, "LevelUnlockSequence");
+            CharacterUiController character = Ui.GetModelImageAtIndex(1);
+            Assert.Equal((9, 10), (Ui.PreviousLevelButton.Data.DisplayLevel, Ui.CurrentLevelButton.Data.DisplayLevel));
+            Assert.Equal((1, false, "Show"), (unlock.PlayCount, unlock.Parameters["NoUnlock"], Ui.PreviousLevelButton.PlayerUiController.Sequence.LastLabel));
+            Assert.Same(Ui.CurrentLevelButton.ContainerLocked, unlock.Parameters["CurrentBtnLocked"]);
+            Assert.Equal(0, character.Pieces);
+            EngineLoop.Frames(40);
+            Assert.Equal((1, 1, 1), (character.Pieces, unlock.PlayCount, PlayerPrefs.GetInt(PushManager.PromptShownKey)));
+            Assert.False(Ui.Data.CompleteLevelInfo.LevelUp || Ui.IsLevelUpAnimated);
+        }
+
+        [Fact]
+        public void AWorldUpOpensTheVoteAfterTheWorldSequenceAndTheVoteMovesToTheNextWorld()
+        {
+            OpenAfterWinning(12);
+            Assert.Equal(1, View.TargetIndex);
+            EngineLoop.Frames(25);
+            Assert.False(Ui.IsVoting);
+            EngineLoop.Frames(40);
+            Assert.True(Ui.IsVoting && !Ui.IsWorldUp);
+            Assert.Equal(2, Ui.GetModelImageAtIndex(1).Pieces);
+            Send(Angela, 1);
+            EngineLoop.Frames(70);
+            Assert.Equal((2, 2, 0), (View.TargetIndex, OutfitRatingHelper.GetRating(1), Ui.GetModelImageAtIndex(1).Pieces));
         }
 
         [Fact]

@@ -224,6 +224,27 @@ namespace Renrebex.ColorSwitch.States.Scene
         void Awake()
         {
             VoteChanged += OutfitRatingHelper.SetRating;
+            LevelUnlockSequence.e_OnEndDelegate += OnLevelUnlockSequenceEnd;
+            WorldCompleteSequence.e_OnEndDelegate += sequence => OnWorldSequenceCompleted();
+        }
+
+        /// <summary>
+        /// The level-up's end: the won stage's piece, the push or rate prompt, then after a world's last
+        /// level the world-complete sequence.
+        /// </summary>
+        private void OnLevelUnlockSequenceEnd(RavenSequence sequence)
+        {
+            if (!UnlockStage)
+            {
+                UnlockCurrrentStage();
+            }
+            AnimatePreviousButton = AnimateCurrentButton = false;
+            SetLeveledUpToFalse();
+            SeqTryToOpenSubscribeDialog();
+            if (IsWorldUp)
+            {
+                WorldCompleteSequence.Play();
+            }
         }
 
         public void UpdateTips(string msg = null)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Renrebex.ColorSwitch.GameLogic;
+using Renrebex.ColorSwitch.States.Scene;
 using Renrebex.UI;
 using UnityEngine;
 
@@ -89,20 +90,47 @@ namespace Renrebex.ColorSwitch.UI.LevelTree
                 LevelButtonData data = new LevelButtonData { WorldIndex = Data.WorldIndex, StageIndex = StagesBuilt, LevelIndex = l, DisplayLevel = FirstLevel + Buttons.Count };
                 data.EmbeddedButtonPosition.Time = Buttons.Count / (LevelCount - 1f);
 
-                LevelButtonController button = new GameObject("Level" + data.DisplayLevel).AddComponent<LevelButtonController>();
-                button.transform.SetParent(Instance.transform, false);
-                button.Data = data;
+                LevelButtonController button = EngineLoop.Create<LevelButtonController>("Level" + data.DisplayLevel, Instance.transform, b => b.Data = data);
                 SequenceMessageEventActionButton click = button.gameObject.AddComponent<SequenceMessageEventActionButton>();
                 click.EventId = (int)CsMessageEventId.LEVEL_TREE_LEVEL_BUTTON_CLICKED;
                 click.UserActionData = data;
                 click.interactable = data.DisplayLevel <= CurrentLevel;
                 Buttons.Add(button);
+                BindLevelUp(button);
             }
             StagesBuilt++;
             IsLoading = StagesBuilt < Stages.Count;
             if (!IsLoading)
             {
                 UnlockStage();
+            }
+        }
+
+        /// <summary>
+        /// After a level up, the buttons of the won level and of the new current level are handed to the
+        /// map's unlock sequence; once both are there, the player shows on the won level and the sequence
+        /// plays, with a piece won when the new level opens a stage. That piece waits for the sequence's end.
+        /// </summary>
+        private void BindLevelUp(LevelButtonController button)
+        {
+            LevelTreeSceneStateUiController ui = Data.UiController;
+            if (ui.AnimatePreviousButton && button.Data.DisplayLevel == ui.PreviousDisplayLevel)
+            {
+                ui.PreviousLevelButton = button;
+                ui.UnlockStage = ui.CurrentLevelGameData.LevelIndex != 0;
+            }
+            else if (ui.AnimateCurrentButton && button.Data.DisplayLevel == ui.CurrentDisplayLevel)
+            {
+                ui.CurrentLevelButton = button;
+            }
+            else
+            {
+                return;
+            }
+            if (ui.PreviousLevelButton?.Data.DisplayLevel == ui.PreviousDisplayLevel && ui.CurrentLevelButton?.Data.DisplayLevel == ui.CurrentDisplayLevel)
+            {
+                ui.ShowPlayerOnCurrentLevel();
+                ui.PlayLevelUnlocked(!ui.UnlockStage);
             }
         }
 
@@ -155,16 +183,22 @@ namespace Renrebex.ColorSwitch.UI.LevelTree
         }
 
         /// <summary>
-        /// The character wears a piece for each stage whose levels are all below the current level.
+        /// The character wears a piece for each stage whose levels are all below the current level; while
+        /// the map holds the stage back, below the won level.
         /// </summary>
         public void UnlockStage()
         {
+            if (Character == null)
+            {
+                return;
+            }
+            int reached = Data.UiController.UnlockStage ? CurrentLevel : Data.UiController.PreviousDisplayLevel;
             int lastLevel = FirstLevel - 1;
             Character.Pieces = 0;
             foreach (List<CSLevelData> stage in Stages)
             {
                 lastLevel += stage.Count;
-                if (lastLevel < CurrentLevel)
+                if (lastLevel < reached)
                 {
                     Character.Pieces++;
                 }
