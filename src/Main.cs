@@ -74,7 +74,7 @@ namespace Renrebex.ColorSwitch
             VideoRewardManager = new VideoRewardManager();
             VideoOffersBqEventHelper = new VideoOffersBqEventHelper();
             AdManager = new AdManager();
-            InterstitialAdManager = new InterstitialAdManager(AdManager);
+            InterstitialAdManager = new InterstitialAdManager();
             AutoNewsManager = new AutoNewsManager();
             PushManager = new PushManager();
             UserStateRestoreHelper = new UserStateRestoreHelper();

@@ -14,14 +14,12 @@ namespace Renrebex.ColorSwitch.GameLogic
     public class LevelManager
     {
         public const string UnlockedLevelKey = "LevelManager.UnlockedLevel";
-        public const string DefaultTestVariant = "default";
 
         private static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Converters = { new JsonStringEnumConverter() } };
 
         private CompleteLevelInfo LastCompleteLevelInfo = new CompleteLevelInfo();
 
         public List<CSWorldData> Worlds { get; private set; }
-        public string TestVariant { get; private set; }
         public int CurrentScrollWorldIndex { get; set; }
 
         public LevelManager()
@@ -57,9 +55,11 @@ namespace Renrebex.ColorSwitch.GameLogic
             return Worlds[worldIndex].Background;
         }
 
+        /// <summary>
+        /// The level data holds one variant of each level, the default one.
+        /// </summary>
         public void SetDefaultTestVariant()
         {
-            TestVariant = DefaultTestVariant;
         }
 
         public int UnlockedLevel

@@ -40,7 +40,7 @@ namespace Renrebex.ColorSwitch.Social
             Friends.Clear();
             foreach (FriendRecord record in FriendsServer.GetFriends(playerId))
             {
-                Friends.Add(new CsSocialUser(record.Friend.Id, record.WorldIndex, record.StageIndex, record.LevelIndex, record.ServerId, record.LevelScores, null, record.Friend, null));
+                Friends.Add(new CsSocialUser(record.Friend.Id, record.WorldIndex, 0, 0, null, record.LevelScores, null, record.Friend, null));
             }
             Manager<Main>.Instance.EventBus.Raise((int)CsEventType.SocialFriendsLoaded);
         }

@@ -7,13 +7,8 @@ namespace Renrebex.ColorSwitch.States
     /// </summary>
     public class NewsPopUpData
     {
-        public NewsPopUpMode Mode { get; private set; }
-        public ManualNewsPlacementType Placement { get; private set; }
-
         public NewsPopUpData(NewsPopUpMode mode, ManualNewsPlacementType placement)
         {
-            Mode = mode;
-            Placement = placement;
         }
     }
 }

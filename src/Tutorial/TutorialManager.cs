@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Renrebex.Logic;
 using Renrebex.Logic.TutorialSM.Enum;
 using UnityEngine;
@@ -6,13 +5,11 @@ using UnityEngine;
 namespace Renrebex.ColorSwitch.Tutorial
 {
     /// <summary>
-    /// Tutorial progress: a step is done once its key is saved as 1. Triggers from the game are kept in
-    /// order for the tutorial state machine.
+    /// Tutorial progress: a step is done once its key is saved as 1. The tutorial state machine that the
+    /// game's triggers drive is the scene's.
     /// </summary>
     public class TutorialManager : Manager<TutorialManager>
     {
-        public readonly List<KeyValuePair<TutorialTriggerTypeEnum, object>> Triggers = new List<KeyValuePair<TutorialTriggerTypeEnum, object>>();
-
         public bool IsTutorialStepDone(string tutorialPrefKey)
         {
             return PlayerPrefs.GetInt(tutorialPrefKey) == 1;
@@ -20,7 +17,6 @@ namespace Renrebex.ColorSwitch.Tutorial
 
         public void OnTutorialTrigger(TutorialTriggerTypeEnum trigger, object data = null)
         {
-            Triggers.Add(new KeyValuePair<TutorialTriggerTypeEnum, object>(trigger, data));
         }
     }
 }

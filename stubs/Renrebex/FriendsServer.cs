@@ -1,5 +1,5 @@
 // Stand-in for the game's server side of friends (Renrebex.Grid.Friends): for each player it serves the
-// friends, with the level each reached and their best score per level, that the host gave it.
+// friends, with the world each reached and their best score per level, that the host gave it.
 using System.Collections.Generic;
 using Renrebex.Social.Network;
 
@@ -7,11 +7,8 @@ namespace Renrebex.Grid.Friends
 {
     public class FriendRecord
     {
-        public string ServerId;
         public SocialFriend Friend;
         public int WorldIndex;
-        public int StageIndex;
-        public int LevelIndex;
         public Dictionary<string, int> LevelScores = new Dictionary<string, int>();
     }
 

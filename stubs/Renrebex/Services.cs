@@ -74,13 +74,8 @@ namespace Renrebex.Promo.News.UI
 {
     public class ManualNewsButtonController : MonoBehaviour
     {
-        public ManualNewsInteraction Interaction { get; private set; }
-        public AppSession Session { get; private set; }
-
         public void Initialize(ManualNewsInteraction interaction, AppSession session)
         {
-            Interaction = interaction;
-            Session = session;
         }
     }
 }
@@ -145,16 +140,13 @@ namespace MideNoUIFW
 }
 
 /// <summary>
-/// The publisher's ad SDK: ads asked to close are kept in order.
+/// The publisher's ad SDK: a plain stand-in that shows no ads, so closing one does nothing.
 /// </summary>
 public class JKSDK
 {
     public static readonly JKSDK Instance = new JKSDK();
 
-    public readonly List<string> ClosedAds = new List<string>();
-
     public void closeAd(string adName)
     {
-        ClosedAds.Add(adName);
     }
 }

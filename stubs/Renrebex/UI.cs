@@ -199,7 +199,6 @@ namespace Renrebex.UI
     {
         public enum DownloadStatus
         {
-            Downloaded,
             Failed
         }
 

@@ -35,8 +35,7 @@ namespace UnityEngine
 
     public enum AnimationBlendMode
     {
-        Blend,
-        Additive
+        Blend
     }
 
     public class AnimationState

@@ -11,8 +11,7 @@ namespace Renrebex.ColorSwitch.Gameplay.Audio
         public enum Parameter
         {
             INT_GAME_MODE = 4,
-            VALUE_GAME_MODE_LEVELTREE = 1,
-            VALUE_GAME_MODE_WON = 4
+            VALUE_GAME_MODE_LEVELTREE = 1
         }
 
         private readonly Dictionary<int, int> Values = new Dictionary<int, int>();

@@ -8,17 +8,12 @@ namespace Renrebex.ColorSwitch.States.Dialogs
     public class IapDialogStateController : SceneStateBehaviour
     {
         /// <summary>
-        /// The pack to show first (none: the whole shop) and the state that opened the shop.
+        /// What opens the shop: the pack to show first (none: the whole shop) and the state that opened it.
         /// </summary>
         public class IapDialogData
         {
-            public string PackId { get; private set; }
-            public object Sender { get; private set; }
-
             public IapDialogData(string packId, object sender)
             {
-                PackId = packId;
-                Sender = sender;
             }
         }
     }

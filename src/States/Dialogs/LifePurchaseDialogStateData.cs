@@ -9,16 +9,10 @@ namespace Renrebex.ColorSwitch.States.Dialogs
     public class LifePurchaseDialogStateData
     {
         public int Lives { get; private set; }
-        public bool ShowTimer { get; private set; }
-        public int[] PurchaseOptions { get; private set; }
-        public Type Sender { get; private set; }
 
         public LifePurchaseDialogStateData(int lives, bool showTimer, int[] purchaseOptions, Type sender)
         {
             Lives = lives;
-            ShowTimer = showTimer;
-            PurchaseOptions = purchaseOptions;
-            Sender = sender;
         }
     }
 }

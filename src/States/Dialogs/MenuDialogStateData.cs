@@ -7,12 +7,10 @@ namespace Renrebex.ColorSwitch.States.Dialogs
     /// </summary>
     public class MenuDialogStateData
     {
-        public bool InGame { get; private set; }
         public Vector3 ButtonViewportPoint { get; private set; }
 
         public MenuDialogStateData(bool inGame, Vector3 buttonViewportPoint)
         {
-            InGame = inGame;
             ButtonViewportPoint = buttonViewportPoint;
         }
     }

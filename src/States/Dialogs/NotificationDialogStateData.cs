@@ -10,13 +10,8 @@ namespace Renrebex.ColorSwitch.States.Dialogs
             NoInternetConnection
         }
 
-        public NotificationDialogType Type { get; private set; }
-        public object Sender { get; private set; }
-
         public NotificationDialogStateData(NotificationDialogType type, object sender)
         {
-            Type = type;
-            Sender = sender;
         }
     }
 }

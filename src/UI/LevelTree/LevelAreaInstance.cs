@@ -27,7 +27,6 @@ namespace Renrebex.ColorSwitch.UI.LevelTree
         public bool IsShown { get; private set; }
         public bool IsLoading { get; private set; }
         public bool IsClean { get; private set; }
-        public float CompletedCurveTime { get; private set; }
 
         private List<List<CSLevelData>> Stages
         {
@@ -177,9 +176,12 @@ namespace Renrebex.ColorSwitch.UI.LevelTree
             IsClean = true;
         }
 
+        /// <summary>
+        /// How far the world's path is drawn as completed; the path is the world prefab's art, which is not
+        /// part of these scripts.
+        /// </summary>
         public void UpdateCompletedCurveTime(float time)
         {
-            CompletedCurveTime = time;
         }
 
         /// <summary>
