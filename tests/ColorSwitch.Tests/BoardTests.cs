@@ -140,7 +140,8 @@ namespace ColorSwitch.Tests
             Assert.Equal(1, block.Data.Power);
             Assert.False(Seq(block, "DisappearSequence").Playing);
             EngineLoop.Frame(0.5f);
-            Assert.Equal(1, Goal(GoalType.CleanInk));
+            Assert.Equal(1, Goal(GoalType.ClearBoxes));
+            Assert.Equal(0, Goal(GoalType.CleanInk));
 
             Hit(block);
             Assert.Same(box, Crate(block));

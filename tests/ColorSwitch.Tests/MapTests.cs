@@ -248,6 +248,8 @@ namespace ColorSwitch.Tests
             Open(8, setup: () => CanOpenDialogManager.UpdateBannerPending = Main.AutoNewsManager.HasAutoNews = true);
             EngineLoop.Set(Map, "CustomLevel", Main.LevelManager.Level(0, 0, 0));
             EngineLoop.Frame();
+            Assert.Equal(new[] { T(HOME_PAGE, OPEN_UPDATE) }, Fired);
+            EngineLoop.Frame();
             Assert.Equal(new[] { T(HOME_PAGE, OPEN_UPDATE), T(SCENE, GAME) }, Fired);
             EngineLoop.Set(Map, "CustomLevel", null);
             EngineLoop.Frames(2);
@@ -370,6 +372,21 @@ namespace ColorSwitch.Tests
             EngineLoop.Frame();
             Assert.True(far.IsClean && !Areas[0].IsLoading);
             Assert.NotNull(Ui.GetLevelTransform(6));
+        }
+
+        [Fact]
+        public void AWorldPreloadedHiddenIsActiveOnceWhenSwipedToAndNotOnceHidden()
+        {
+            Open(20, setup: () => View.VisibleRadius = 0);
+            EngineLoop.Frame();
+            List<LevelAreaInstance> active = Get<List<LevelAreaInstance>>(Ui, "ActiveAreas");
+            Assert.Equal(new[] { 3, 2 }, active.Select(a => Areas.First(p => p.Value == a).Key));
+            Send(Left);
+            EngineLoop.Frame();
+            Assert.Equal(active.Distinct(), active);
+            Send(Right);
+            EngineLoop.Frame();
+            Assert.DoesNotContain(Areas[2], active);
         }
 
         [Theory]

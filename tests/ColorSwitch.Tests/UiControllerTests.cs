@@ -247,7 +247,7 @@ public class UiControllerTests
         WebImageManager.Serve("http://pics/ann", null);
         WebImageManager.UnloadTextures();
         CommonImageLoader loader = F<CommonImageLoader>(cell, "ProfilePicLoader");
-        Assert.Same(urlChanged ? loader.DefaultTexture : picture, loader.Texture);
+        Assert.Same(urlChanged ? null : picture, loader.Texture);
         Assert.Equal(("abcdefghijklmnopqrst...", "sent you a life!"), (Txt(cell, "FriendName"), F<Localizer>(cell, "Description").GetText().text));
         Assert.Same(data, F<Button>(cell, "AcceptButton").UserActionData);
         Assert.True(F<Button>(cell, "AcceptButton").interactable);
@@ -278,10 +278,14 @@ public class UiControllerTests
     {
         Scene.Start();
         MessagesCellData data = new MessagesCellData(hasUser ? Message("LIFE_GIVE") : new CsMessage(null, "VideoAd_Message"), true);
-        MessagesCellController cell = Cell(data);
+        WebImageManager.Serve("http://pics/ann", hasUser ? null : new Texture());
+        MessagesCellController cell = Cell(new MessagesCellData(Message("LIFE_GIVE"), true));
         Color grey = new Color(0.5f, 0.5f, 0.5f);
         EngineLoop.Set(cell, "GreyAcceptTextColor", grey);
         cell.UpdateCell(data);
+        EngineLoop.Frame();
+        WebImageManager.Serve("http://pics/ann", null);
+        WebImageManager.UnloadTextures();
         Assert.Equal((!hasUser, hasUser), (F<Button>(cell, "AcceptButton").interactable, F<Button>(cell, "SendButton").interactable));
         Assert.Same(F<Material>(cell, hasUser ? "GreyButtonMaterial" : "RegularButtonMaterial"), F<Image>(cell, "AcceptButtonImage").material);
         Assert.Equal(hasUser ? grey : Color.white, F<Text>(cell, "AcceptText").color);

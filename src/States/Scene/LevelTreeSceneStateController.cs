@@ -44,6 +44,7 @@ namespace Renrebex.ColorSwitch.States.Scene
             Manager<Main>.Instance.VideoRewardManager.OnVideoClipCompletionAction += OnVideoWatched;
 
             TempEventManager.delegateShowRedPointEvent += this.isShowRedPoint;
+            NewsOpening = false;
 
             CheckAndSetTestMode();
 
@@ -184,10 +185,10 @@ namespace Renrebex.ColorSwitch.States.Scene
                 }
             }
 
-            // This does not return, so the steps below still run in the same frame.
             if (CanOpenDialogManager.CanOpenUpdateBanner())
             {
                 Manager<Logic.SceneStateManager>.Instance.SetParameterIntTrigger((int)ParameterUtil.HOME_PAGE, (int)ParameterUtil.OPEN_UPDATE);
+                return;
             }
             
 

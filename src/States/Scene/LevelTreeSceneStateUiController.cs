@@ -912,9 +912,9 @@ namespace Renrebex.ColorSwitch.States.Scene
                 }
             }
             
-            // A reshown area is appended again, but DespawnArea removes it from ActiveAreas on
-            // hide, so each shown area normally appears once.
-            ActiveAreas.Add(area);
+            // An area preloaded hidden is already in ActiveAreas while it loads, so it is appended
+            // only once, and DespawnArea's single removal on hide takes it out.
+            if (!ActiveAreas.Contains(area)) ActiveAreas.Add(area);
         }
 
         private void DespawnArea(int areaIndex)

@@ -224,22 +224,22 @@ namespace Renrebex.ColorSwitch.Ui.Cell
 
         private void OnTextureErrorLoading(CachedImage cachedImage, CachedImage.DownloadStatus downloadStatus)
         {
-            ProfilePicLoader.SetDefaultTexture();
+            if (MessagesData.UserMessageData.User?.SocialFriend.ImageUrl == cachedImage.Url)
+            {
+                ProfilePicLoader.SetDefaultTexture();
+            }
         }
 
         /// <summary>
-        /// Cells are reused, so a download can finish after the cell was rebound to another friend.
-        /// The texture is applied only when its URL still matches the current friend.
+        /// Cells are reused, so a download can finish after the cell was rebound to another message.
+        /// The texture is applied only when its URL still matches the current friend; a stale one
+        /// leaves the current picture as it is.
         /// </summary>
         private void OnTextureDownloaded(CachedImage cachedImage)
         {
-            if (MessagesData.UserMessageData.User.SocialFriend.ImageUrl == cachedImage.Url)
+            if (MessagesData.UserMessageData.User?.SocialFriend.ImageUrl == cachedImage.Url)
             {
                 ProfilePicLoader.SetTextureFromCachedImage(cachedImage.Texture);
-            }
-            else
-            {
-                ProfilePicLoader.SetDefaultTexture();
             }
         }
     }

@@ -80,7 +80,7 @@ namespace Renrebex.ColorSwitch.GameLogic.Block.Controllers
 		{
 			if (BoxIntroSequence == null)
 			{
-				base.Pop(duration);
+				base.Pop(duration, playWithDelay);
 				return;
 			}
 
