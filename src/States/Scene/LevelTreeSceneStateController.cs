@@ -43,7 +43,7 @@ namespace Renrebex.ColorSwitch.States.Scene
             // reacting to videos after it has closed.
             Manager<Main>.Instance.VideoRewardManager.OnVideoClipCompletionAction += OnVideoWatched;
 
-            TempEventManager.delegateShowRedPointEvent += this.isShowRedPoint;
+            TempEventManager.delegateShowRedPointEvent += this.RefreshMenuRedPoint;
             NewsOpening = false;
 
             CheckAndSetTestMode();
@@ -129,7 +129,7 @@ namespace Renrebex.ColorSwitch.States.Scene
 
             Manager<Main>.Instance.VideoRewardManager.OnVideoClipCompletionAction -= OnVideoWatched;
 
-            TempEventManager.delegateShowRedPointEvent -= this.isShowRedPoint;
+            TempEventManager.delegateShowRedPointEvent -= this.RefreshMenuRedPoint;
 
             Manager<Main>.Instance.EventBus.RemoveListener((int)CsEventType.SocialFriendsLoaded, OnSocialUsersReloaded);
             Manager<Main>.Instance.EventBus.RemoveListener((int)CsEventType.GridIapRefreshBalance, OnGridIapRefresh);
@@ -148,7 +148,7 @@ namespace Renrebex.ColorSwitch.States.Scene
             Manager<SceneStateManager>.Instance.SetParameterIntTrigger((int)ParameterUtil.LEVEL_TREE, (int)ParameterUtil.CLOSE_MAP);
         }
 
-        private void isShowRedPoint()
+        private void RefreshMenuRedPoint()
         { 
             if(AchievementRedPoint.JudgeAchievement())
             {
@@ -396,13 +396,13 @@ namespace Renrebex.ColorSwitch.States.Scene
             // With unlimited lives on, nothing opens.
             if (!Manager<Main>.Instance.MainGameLogic.IsUnlimitedLivesActivated)
             {
-                Dialogs.LifePurchaseDialogStateData a =
+                Dialogs.LifePurchaseDialogStateData lifePurchaseData =
                     new Dialogs.LifePurchaseDialogStateData(Manager<Main>.Instance.MainGameLogic.Lives,
                         true,
                         Manager<Main>.Instance.MainGameLogic.LifePurchaseOptions,
                         GetType());
                 Manager<Logic.SceneStateManager>.Instance
-                        .SetParameterIntTrigger((int)ParameterUtil.LEVEL_TREE, (int)ParameterUtil.LIFE_PURCHASE_NOTIFICATION, a);
+                        .SetParameterIntTrigger((int)ParameterUtil.LEVEL_TREE, (int)ParameterUtil.LIFE_PURCHASE_NOTIFICATION, lifePurchaseData);
             }
         }
 

@@ -236,7 +236,7 @@ namespace Renrebex.ColorSwitch.States.Scene
         {
             if (!UnlockStage)
             {
-                UnlockCurrrentStage();
+                UnlockCurrentStage();
             }
             AnimatePreviousButton = AnimateCurrentButton = false;
             SetLeveledUpToFalse();
@@ -768,7 +768,7 @@ namespace Renrebex.ColorSwitch.States.Scene
         }
 
         // called from code
-        public void UnlockCurrrentStage()
+        public void UnlockCurrentStage()
         {
             UnlockStage = true;
             
@@ -858,9 +858,9 @@ namespace Renrebex.ColorSwitch.States.Scene
             // The tangent is the vector between the two buttons rotated 90° about Z and scaled to
             // length 0.1. For example, a button pair 1 unit apart along X gives (0, 0.1, 0).
             Vector3 vectorBetweenBtns = CurrentLevelButton.ContainerCurrent.transform.position - PreviousLevelButton.ContainerCurrent.transform.position;
-            Vector3 tangente = (Quaternion.Euler(0, 0, 90) * vectorBetweenBtns).normalized * 0.1f;
+            Vector3 tangent = (Quaternion.Euler(0, 0, 90) * vectorBetweenBtns).normalized * 0.1f;
             
-            LevelUnlockSequence.SetVectorParameter("Tangent", new Vector4(tangente.x, tangente.y, tangente.z, 0));
+            LevelUnlockSequence.SetVectorParameter("Tangent", new Vector4(tangent.x, tangent.y, tangent.z, 0));
             
             LevelUnlockSequence.Play(true, false);
         }
@@ -953,7 +953,7 @@ namespace Renrebex.ColorSwitch.States.Scene
                 }
                 
                 // despawn far away areas
-                List<int> removeF = new List<int>();
+                List<int> removedWorldIndices = new List<int>();
                 foreach (KeyValuePair<int, LevelAreaInstance> a in Areas)
                 {
                     // Only worlds within two of the spawned one stay loaded. Spawning world 5
@@ -965,13 +965,13 @@ namespace Renrebex.ColorSwitch.States.Scene
                         CleanupAreas.Add(a.Value);
                         
                         a.Value.DestroyInstance(false);
-                        removeF.Add(a.Key);
+                        removedWorldIndices.Add(a.Key);
                     }
                 }
                 
-                for (int i = 0; i < removeF.Count; i++)
+                for (int i = 0; i < removedWorldIndices.Count; i++)
                 {
-                    Areas.Remove(removeF[i]);
+                    Areas.Remove(removedWorldIndices[i]);
                 }
                 
                 // Only the first batch of spawns loads with the initial flag. Every later load
@@ -982,9 +982,9 @@ namespace Renrebex.ColorSwitch.States.Scene
 
         private void OnScrollViewDespawn(AbstractCellData cellData)
         {
-            LevelTreeCellData area = cellData as LevelTreeCellData;
+            LevelTreeCellData levelTreeCellData = cellData as LevelTreeCellData;
             
-            DespawnArea(area.WorldIndex);
+            DespawnArea(levelTreeCellData.WorldIndex);
         }
         
         private void OnFirstScrollViewSpawn(AbstractCellData cellData)

@@ -173,7 +173,7 @@ namespace Renrebex.ColorSwitch.States.Scene {
 
 			base.OnStateEnter (previousStateType, userData);
 			GameData gameData = userData as GameData;
-			// The played level and its three-star score are saved here because GetUserRand reads
+			// The played level and its three-star score are saved here because GetUserRank reads
 			// them back when the score label is set.
 			MidenoSaveData.SaveNowPlayedLevel (gameData.DisplayLevel);
 			// Index 2 is the third star goal, so ScoreGoalsStar needs at least three entries.
@@ -411,17 +411,17 @@ namespace Renrebex.ColorSwitch.States.Scene {
 		{
 			ScoreLabel.Localize("game.mode.score", StringFormatHelper.FormatWithHairSpace (score));
 
-			int rand = GetUserRand();
-			// 101 is GetUserRand's sentinel for a score below every threshold.
-			if (rand==101)
+			int rank = GetUserRank();
+			// 101 is GetUserRank's sentinel for a score below every threshold.
+			if (rank==101)
 			{
 				RandText.text = string.Format("{0}{1}", "最高排名：", "未上榜");
 			}
 			else
-            RandText.text = string.Format("{0}{1}", "最高排名：", rand);
+            RandText.text = string.Format("{0}{1}", "最高排名：", rank);
 		}
 
-		int GetUserRand()
+		int GetUserRank()
 		{
 			// This estimates rank locally and does not query a leaderboard. The threshold for rank
 			// r is the three-star score × (1 + (100 - r)/100). Rank 1 needs more than 1.99×, rank

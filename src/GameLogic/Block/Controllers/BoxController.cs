@@ -63,7 +63,7 @@ namespace Renrebex.ColorSwitch.GameLogic.Block.Controllers
 		{
 			// Toughness must be between 1 and BoxRenderers.Count, so that CurrentBoxRenderer stays
 			// in range.
-			Assert.IsTrue(toughness >= 1 && toughness < BoxRenderers.Count + 1, "Box thougness {0} not supported!", toughness);
+			Assert.IsTrue(toughness >= 1 && toughness < BoxRenderers.Count + 1, "Box toughness {0} not supported!", toughness);
 
 			Toughness = toughness;
 			GlowRenderer.RenderBox(1, true);

@@ -112,13 +112,13 @@ namespace Renrebex.ColorSwitch.UI.Controller.Energy
 
         private void UpdateUnlimitedLivesTimer()
         {
-            TimeSpan texUntilUnlimitedLivesActivationEndTimeSpan = MainGameLogic.TimeUntilUnlimitedLivesActivationEnd;
+            TimeSpan timeUntilUnlimitedLivesActivationEnd = MainGameLogic.TimeUntilUnlimitedLivesActivationEnd;
             // One second is added so the countdown rounds up and never shows 0:00:00 while time
             // remains; 59.4 s left displays as 0:00:59 rather than 0:00:58. TotalHours lets the
             // hours go past 24.
-            texUntilUnlimitedLivesActivationEndTimeSpan = texUntilUnlimitedLivesActivationEndTimeSpan.Add(new TimeSpan(0, 0, 1));
-            UnlimiteEnergyTimerText.text = string.Format("{0:0}:{1:00}:{2:00}", (int)texUntilUnlimitedLivesActivationEndTimeSpan.TotalHours,
-                texUntilUnlimitedLivesActivationEndTimeSpan.Minutes, texUntilUnlimitedLivesActivationEndTimeSpan.Seconds);
+            timeUntilUnlimitedLivesActivationEnd = timeUntilUnlimitedLivesActivationEnd.Add(new TimeSpan(0, 0, 1));
+            UnlimiteEnergyTimerText.text = string.Format("{0:0}:{1:00}:{2:00}", (int)timeUntilUnlimitedLivesActivationEnd.TotalHours,
+                timeUntilUnlimitedLivesActivationEnd.Minutes, timeUntilUnlimitedLivesActivationEnd.Seconds);
         }
 
         private void UpdateFirstLifeTimer()
