@@ -62,7 +62,7 @@ namespace Renrebex.ColorSwitch.States.Scene
 
         public override bool OnMessageEvent(Logic.MessageEvent msgEvent)
         {
-            switch ((int)msgEvent.EventId)
+            switch (msgEvent.EventId)
             {
                 case (int)CsMessageEventId.LEADERBOARD_CONNECT_SCENE_LOGIN_BUTTON_CLICKED:
                 {

@@ -41,7 +41,7 @@ namespace Renrebex.ColorSwitch.States.Scene
 
         public override bool OnMessageEvent(Logic.MessageEvent msgEvent)
         {
-            switch ((int)msgEvent.EventId)
+            switch (msgEvent.EventId)
             {
                 case (int)CsMessageEventId.LEGAL_TERMS_BACK_BUTTON_CLICKED:
                 {

@@ -25,7 +25,7 @@ namespace Renrebex.ColorSwitch.States.Scene
         {
             get
             {
-                return this.GetType().Name;
+                return GetType().Name;
             }
         }
 
@@ -43,7 +43,7 @@ namespace Renrebex.ColorSwitch.States.Scene
             // reacting to videos after it has closed.
             Manager<Main>.Instance.VideoRewardManager.OnVideoClipCompletionAction += OnVideoWatched;
 
-            TempEventManager.delegateShowRedPointEvent += this.RefreshMenuRedPoint;
+            TempEventManager.delegateShowRedPointEvent += RefreshMenuRedPoint;
             NewsOpening = false;
 
             CheckAndSetTestMode();
@@ -108,7 +108,7 @@ namespace Renrebex.ColorSwitch.States.Scene
         /// </summary>
         public void OnApplicationPause(bool pause)
         {
-            if (pause==false)
+            if (!pause)
             {
                 if (Manager<Main>.Instance.AdManager.AdsEnabled && Manager<Main>.Instance.AdManager.BannerEnabled)
                 {
@@ -129,7 +129,7 @@ namespace Renrebex.ColorSwitch.States.Scene
 
             Manager<Main>.Instance.VideoRewardManager.OnVideoClipCompletionAction -= OnVideoWatched;
 
-            TempEventManager.delegateShowRedPointEvent -= this.RefreshMenuRedPoint;
+            TempEventManager.delegateShowRedPointEvent -= RefreshMenuRedPoint;
 
             Manager<Main>.Instance.EventBus.RemoveListener((int)CsEventType.SocialFriendsLoaded, OnSocialUsersReloaded);
             Manager<Main>.Instance.EventBus.RemoveListener((int)CsEventType.GridIapRefreshBalance, OnGridIapRefresh);
@@ -172,7 +172,7 @@ namespace Renrebex.ColorSwitch.States.Scene
             Logic.SceneStateBehaviour activeStateBehaviour = Logic.Manager<Logic.SceneStateManager>.Instance.GetActiveStateBehaviour((int)ParameterUtil.DIALOG);
             // Skips everything while the restore dialog is open so it is not opened twice.
             if (activeStateBehaviour is Dialogs.RestoreStateDialogStateController)
-            { // do not open restore dialog if restore dialog is already opened
+            {
                 return;
             }
             if (Manager<Main>.Instance.UserStateRestoreHelper.IsRestoreReady && !Utils.SceneStateUtils.IsAnyDialogOpen)
@@ -221,7 +221,7 @@ namespace Renrebex.ColorSwitch.States.Scene
 
         public override bool OnMessageEvent(Logic.MessageEvent msgEvent)
         {
-            switch ((int)msgEvent.EventId)
+            switch (msgEvent.EventId)
             {
                 case (int)CsMessageEventId.LEVEL_TREE_ANGELA_BACKGROUND_CLICKED:
                     Manager<Tutorial.TutorialManager>.Instance.OnTutorialTrigger(Logic.TutorialSM.Enum.TutorialTriggerTypeEnum.OnAngelaBackgroundClicked);

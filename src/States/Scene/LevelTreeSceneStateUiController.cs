@@ -217,7 +217,7 @@ namespace Renrebex.ColorSwitch.States.Scene
         
         public string Tag {
             get {
-                return this.GetType().Name;
+                return GetType().Name;
             }
         }
 
@@ -252,7 +252,7 @@ namespace Renrebex.ColorSwitch.States.Scene
             GameObject tips = GameObjectUtils.CreateFromResource("prefab/ui/dialogs/dialogtips/jk_dialogTips", "jk_dialogTips");
                 
             tips.transform.SetParent(TipsLayer.transform, false);
-            tips.gameObject.SetActive(true);
+            tips.SetActive(true);
 
             if (msg != null)
             {
@@ -389,7 +389,7 @@ namespace Renrebex.ColorSwitch.States.Scene
             // The scroll position is stored for the next visit except when leaving to the restore
             // proxy state.
             if (nextStateType != typeof(RestoreProxySceneStateController)) { 
-                this.LevelManager.CurrentScrollWorldIndex = ScrollViewController.TargetIndex;
+                LevelManager.CurrentScrollWorldIndex = ScrollViewController.TargetIndex;
             }
 
             JKSDK.Instance.closeAd("banner");
@@ -499,8 +499,7 @@ namespace Renrebex.ColorSwitch.States.Scene
             // fade out, but stay in the world you're coming from, like the scrolling ended 1px earlier...
             if (Data.CompleteLevelInfo.WorldUp)
             {
-                CompleteLevelInfo prevLevelInfo;
-                GameData prevLevel = LevelManager.GetPreviousLevel(out prevLevelInfo);
+                GameData prevLevel = LevelManager.GetPreviousLevel(out _);
                 centerIndex = prevLevel.WorldIndex;
             }
             ShowCell(centerIndex, false);

@@ -292,7 +292,7 @@ namespace Renrebex.ColorSwitch.States.Scene {
 			RandPanel.SetActive (true);
 
 			ContinueButton.SetActive (true);
-			GameWonStarsElementController.gameObject.SetActive (true);
+			GameWonStarsElementController.SetActive (true);
 			CloseButton.SetActive (false);
 			Flares.SetActive (true);
 			VerticalLayoutGroup verticalLayoutGroup = BottomPanelContentFitter.GetComponent<VerticalLayoutGroup> ();
@@ -322,7 +322,7 @@ namespace Renrebex.ColorSwitch.States.Scene {
 			RandPanel.SetActive (false);
 			ContinueButton.SetActive (false);
 			CloseButton.SetActive (true);
-			GameWonStarsElementController.gameObject.SetActive (false);
+			GameWonStarsElementController.SetActive (false);
 			Flares.SetActive (false);
 			ForceExitTransition = false;
 			VerticalLayoutGroup verticalLayoutGroup = BottomPanelContentFitter.GetComponent<VerticalLayoutGroup> ();
@@ -373,7 +373,7 @@ namespace Renrebex.ColorSwitch.States.Scene {
 		void DisplayRequiredNumberOfStars ()
 		{
 			for (int i = 0; i < StarsWonStars.Length; i++) {
-				StarsWonStars [i].gameObject.SetActive (HasStarWithIndexBeenReached (i));
+				StarsWonStars [i].SetActive (HasStarWithIndexBeenReached (i));
 				// Stars start at zero scale and are shown only if reached; the win sequence is
 				// expected to scale them up.
 				StarsWonStars [i].transform.localScale = Vector3.zero;
@@ -516,7 +516,6 @@ namespace Renrebex.ColorSwitch.States.Scene {
 			// The heights are 210 for one goal and 275 for two, for the static and animated panels
 			// alike.
 			GoalsPanelLayoutElement.preferredHeight = !doubleGoal ? 210 : 275;
-			AnimatedGoalsPanelLayoutElement.preferredHeight = !doubleGoal ? 210 : 275;
 			AnimatedGoalsPanelLayoutElement.preferredHeight = !doubleGoal ? 210 : 275;
 			AnimatedGoalsPanelLayoutGroup.padding.left = !doubleGoal ? 0 : 59;
 

@@ -18,8 +18,6 @@ namespace Renrebex.ColorSwitch.GameLogic.Block.Controllers
 		private BoxesPool BoxesPool;
 		protected BoxController BoxController;
 
-		protected BoxableBlockController() {}
-
 		protected override void Awake()
 		{
 			base.Awake();

@@ -5,8 +5,6 @@ namespace Renrebex.ColorSwitch.GameLogic.Block.Controllers
 {
 	public class ButtonBlockController : PinnableBlockController
 	{
-		public ButtonBlockController() {}
-
 		public override BlockType BlockType
 		{
 			get { return BlockType.Button; }

@@ -54,7 +54,7 @@ namespace Renrebex.ColorSwitch.UI.Controller.Boosters
         public void OnBoosterHit()
         {
             BoosterBoughtSequence.Play();
-            this.SetBoosterAmountLabel();
+            SetBoosterAmountLabel();
         }
 
         /// <summary>

@@ -74,7 +74,7 @@ namespace Renrebex.ColorSwitch.UI.Controller.Boosters
             else
             {
                 BoosterImage.material = OriginalMaterial;
-                BoosterImage.transform.localScale = Vector3.one * 1.0f;
+                BoosterImage.transform.localScale = Vector3.one;
             }
 
             // Using the power-up changes the amount, so the label is refreshed only in that case.

@@ -56,7 +56,6 @@ namespace Renrebex.ColorSwitch.UI.Controller.Energy
 
         public void OnLivesUpdated()
         {
-
             OnLivesUpdated(0);
         }
 
@@ -157,16 +156,16 @@ namespace Renrebex.ColorSwitch.UI.Controller.Energy
                 // forever, since OnLivesUpdated calls back here.
                 if (!UnlimitedImage.activeInHierarchy)
                 {
-                    UnlimitedImage.gameObject.SetActive(true);
+                    UnlimitedImage.SetActive(true);
                     OnLivesUpdated();
                 }
                 if (EnergyNumText.gameObject.activeSelf)
                 {
                     EnergyNumText.gameObject.SetActive(false);
                 }
-                if (PlusButton != null && PlusButton.gameObject.activeSelf)
+                if (PlusButton != null && PlusButton.activeSelf)
                 {
-                    PlusButton.gameObject.SetActive(false);
+                    PlusButton.SetActive(false);
                     // With the plus button hidden, the timer text moves right (x 25.2) to take its
                     // place, and moves back to 13 once the button shows again.
                     UnlimiteEnergyTimerText.rectTransform.anchoredPosition = new Vector2(25.2f, UnlimiteEnergyTimerText.rectTransform.anchoredPosition.y);
@@ -183,9 +182,9 @@ namespace Renrebex.ColorSwitch.UI.Controller.Energy
                     EnergyNumText.gameObject.SetActive(true);
                     OnLivesUpdated();
                 }
-                if (PlusButton != null && !PlusButton.gameObject.activeSelf)
+                if (PlusButton != null && !PlusButton.activeSelf)
                 {
-                    PlusButton.gameObject.SetActive(true);
+                    PlusButton.SetActive(true);
                     UnlimiteEnergyTimerText.rectTransform.anchoredPosition = new Vector2(13f, UnlimiteEnergyTimerText.rectTransform.anchoredPosition.y);
                     OnLivesUpdated();
                 }
