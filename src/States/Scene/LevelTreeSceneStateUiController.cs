@@ -43,7 +43,7 @@ namespace Renrebex.ColorSwitch.States.Scene
         private const int ShowGameWallAtLevel = 4;
         private const string WorldNameLocKeyPrefix = "worldname.";
         private const int DefaultEmojiIndex = 2;
-        private const int DialogTriggerParameter = 16;
+        private const int DialogTriggerParameter = (int)ParameterUtil.DIALOG;
         private const int RateThisAppDialogTrigger = 14;
         
         

@@ -649,8 +649,8 @@ namespace Renrebex.ColorSwitch.States.Scene {
 
 		public void PlayGameWonSting ()
 		{
-			// This passes the value 4 for music trigger parameter 4 to the music state machine.
-			Manager<GameAudioManager>.Instance.MusicStateMachine.SetIntTriggerParameter (4, 4);
+			// This sets the music's game mode to 4, the won sting.
+			Manager<GameAudioManager>.Instance.MusicStateMachine.SetIntTriggerParameter ((int)GameAudioMusicMachine.Parameter.INT_GAME_MODE, 4);
 		}
 
 		public void PlayGameStartSfx ()

@@ -113,7 +113,7 @@ namespace Renrebex.ColorSwitch.UI.Controller.Energy
         {
             TimeSpan timeUntilUnlimitedLivesActivationEnd = MainGameLogic.TimeUntilUnlimitedLivesActivationEnd;
             // One second is added so the countdown rounds up and never shows 0:00:00 while time
-            // remains; 59.4 s left displays as 0:00:59 rather than 0:00:58. TotalHours lets the
+            // remains; 0.4 s left displays as 0:00:01 rather than 0:00:00. TotalHours lets the
             // hours go past 24.
             timeUntilUnlimitedLivesActivationEnd = timeUntilUnlimitedLivesActivationEnd.Add(new TimeSpan(0, 0, 1));
             UnlimiteEnergyTimerText.text = string.Format("{0:0}:{1:00}:{2:00}", (int)timeUntilUnlimitedLivesActivationEnd.TotalHours,
