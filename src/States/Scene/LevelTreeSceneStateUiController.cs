@@ -438,7 +438,7 @@ namespace Renrebex.ColorSwitch.States.Scene
             PageSwipeAudioEvent.Play();
         }
 
-        // for getting socialUser update in charcter piece dialog
+        // for getting socialUser update in character piece dialog
         public void RefreshScrollView()
         {
             InitScrollView();

@@ -503,11 +503,9 @@ namespace Renrebex.ColorSwitch.States.Scene {
 			GoalOneCompletedImage.gameObject.SetActive (showGoalCompletedness);
 			GoalTwoCompletedImage.gameObject.SetActive (showGoalCompletedness);
 
-			// Despite the names, singleGoal means goal 1 exists and withoutGoals means goal 2 is
-			// absent.
-			bool singleGoal = UiData.Goal1Stats != null;
-			bool withoutGoals = UiData.Goal2Stats == null;
-			bool doubleGoal = singleGoal && !withoutGoals;
+			bool hasFirstGoal = UiData.Goal1Stats != null;
+			bool noSecondGoal = UiData.Goal2Stats == null;
+			bool doubleGoal = hasFirstGoal && !noSecondGoal;
 
 			Goal1LayoutElement.enabled = doubleGoal;
 			Goal2LayoutElement.enabled = doubleGoal;
@@ -519,7 +517,7 @@ namespace Renrebex.ColorSwitch.States.Scene {
 			AnimatedGoalsPanelLayoutElement.preferredHeight = !doubleGoal ? 210 : 275;
 			AnimatedGoalsPanelLayoutGroup.padding.left = !doubleGoal ? 0 : 59;
 
-			if (singleGoal) {
+			if (hasFirstGoal) {
 				Goal1UiController.gameObject.SetActive (true);
 				Goal1AnimationUiController.gameObject.SetActive (true);
 
@@ -530,7 +528,7 @@ namespace Renrebex.ColorSwitch.States.Scene {
 				GoalsTextOnAnimation.Localize("game.header.goal");
 			}
 
-			if (!withoutGoals) {
+			if (!noSecondGoal) {
 				Goal2UiController.gameObject.SetActive (true);
 				Goal2AnimationUiController.gameObject.SetActive (true);
 
